@@ -8,7 +8,8 @@ using ComBridge.ServiceReference;
 
 namespace AppServer
 {
-    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession)]
+    // Mono sends a fault's own text only with exception details included.
+    [ServiceBehavior(InstanceContextMode = InstanceContextMode.PerSession, IncludeExceptionDetailInFaults = true)]
     public class BridgeService : IBridgeServiceContract
     {
         // Provider data and params are kept for all sessions of this process.

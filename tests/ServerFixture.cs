@@ -2,7 +2,6 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
-using ComBridge;
 using Xunit;
 
 namespace ComBridge.Tests

@@ -48,11 +48,9 @@ namespace ComBridge
                 object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
                 return (obj == null ? DBNull.Value : obj);
             }
-            catch (TimeoutException)
+            catch (TimeoutException tex)
             {
-                InicializaServer();
-                object obj = com.AS_ApplyUpdates(ProviderName, Delta, MaxErrors, out ErrorCount, ref OwnerData);
-                return (obj == null ? DBNull.Value : obj);
+                throw new COMException(tex.GetType().FullName + Message);
             }
             catch (Exception ex)
             {
@@ -485,14 +483,9 @@ namespace ComBridge
                 pDataOUT = pDataOut;
                 return returnInt;
             }
-            catch (TimeoutException)
+            catch (TimeoutException tex)
             {
-                InicializaServer();
-                object[] lDataIN = (object[])pDataIN;
-                object[] pDataOut;
-                int returnInt = com.EjecutarSQL(lDataIN, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
-                return returnInt;
+                throw new COMException(tex.GetType().FullName + "  " + Message);
             }
             catch (Exception ex)
             {
@@ -513,13 +506,14 @@ namespace ComBridge
         }
         #region Methods
         /// <summary>
-        /// Rebuilds the channel from the values last passed to Set_Appserver, then replays the last
-        /// ProgramLogin input so the new session is authenticated again. A login result of 1 is
-        /// raised as a COM error carrying the server's error text, so the caller never retries on a
-        /// session that failed to log in.
+        /// Aborts the old channel, rebuilds it from the values last passed to Set_Appserver, then
+        /// replays the last ProgramLogin input so the new session is authenticated again. A login
+        /// result of 1 is raised as a COM error carrying the server's error text, so the caller never
+        /// retries on a session that failed to log in.
         /// </summary>
         private void InicializaServer()
         {
+            ((IClientChannel)com).Abort();
             Set_Appserver(this.g_valueA, this.g_valueB);
             // This ProgramLogin call overwrites g_data_in with the same value it passes, so later
             // reconnects keep replaying that payload.

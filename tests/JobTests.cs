@@ -1,5 +1,7 @@
 using System;
+using System.Reflection;
 using System.Runtime.InteropServices;
+using System.ServiceModel;
 using Midas;
 using Xunit;
 
@@ -98,6 +100,27 @@ namespace ComBridge.Tests
             Assert.Equal(new object[] { "SELECT 1", "07" }, data);
             Assert.Equal(1, bridge.EjecutarSQL(new object[] { "" }, out data, out error));
             Assert.Equal("Sentencia SQL vacia", error);
+        }
+
+        [Fact]
+        public void WritesThatTimeOutAreNotSentAgain()
+        {
+            using (ServerFixture slow = new ServerFixture(new HoldReplies()))
+            {
+                int count;
+                object data;
+                string error;
+                Assert.Throws<COMException>(() => TimingOut(slow).AS_ApplyUpdates("timeout", "t", 0, out count, ref owner));
+                Assert.Throws<COMException>(() => TimingOut(slow).EjecutarSQL(new object[] { "UPDATE" }, out data, out error));
+            }
+        }
+
+        /// <summary>A logged-in bridge whose calls time out before the server's held reply comes.</summary>
+        private static AppServerComBridge TimingOut(ServerFixture slow)
+        {
+            AppServerComBridge bridge = slow.Login();
+            ((IContextChannel)typeof(AppServerComBridge).GetField("com", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(bridge)).OperationTimeout = TimeSpan.FromMilliseconds(300);
+            return bridge;
         }
 
         [Fact]

@@ -38,7 +38,9 @@ namespace ComBridge.Tests
             AppServerComBridge bridge = server.Login("", out result, out data, out error);
             Assert.Equal(1, result);
             server.Restart();
-            Assert.Equal(error, Assert.Throws<COMException>(() => bridge.EjecutarSQL(new object[] { "SELECT 1" }, out data, out error)).Message);
+            object parameters = new object[0];
+            int count;
+            Assert.Equal(error, Assert.Throws<COMException>(() => bridge.AS_GetRecords("replayed", -1, out count, 0, "", ref parameters, ref owner)).Message);
         }
 
         /// <summary>A logged-in bridge whose server has since stopped.</summary>

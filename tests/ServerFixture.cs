@@ -2,6 +2,10 @@ using System;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
+using System.ServiceModel.Channels;
+using System.ServiceModel.Description;
+using System.ServiceModel.Dispatcher;
+using System.Threading;
 using Xunit;
 
 namespace ComBridge.Tests
@@ -12,13 +16,17 @@ namespace ComBridge.Tests
         public readonly int Port;
         public ServiceHost Host;
 
-        public ServerFixture()
+        public ServerFixture() : this(new IEndpointBehavior[0])
+        {
+        }
+
+        internal ServerFixture(params IEndpointBehavior[] behaviors)
         {
             TcpListener listener = new TcpListener(IPAddress.Loopback, 0);
             listener.Start();
             Port = ((IPEndPoint)listener.LocalEndpoint).Port;
             listener.Stop();
-            Host = AppServer.Program.Open(Port);
+            Host = AppServer.Program.Open(Port, behaviors);
         }
 
         public void Restart()
@@ -49,6 +57,37 @@ namespace ComBridge.Tests
             AppServerComBridge bridge = Login("secreto", out result, out data, out error);
             Assert.Equal(0, result);
             return bridge;
+        }
+    }
+
+    /// <summary>Holds back each reply of the server for a second, after the server has run the call.</summary>
+    public class HoldReplies : IEndpointBehavior, IDispatchMessageInspector
+    {
+        public object AfterReceiveRequest(ref Message request, IClientChannel channel, InstanceContext instanceContext)
+        {
+            return null;
+        }
+
+        public void BeforeSendReply(ref Message reply, object correlationState)
+        {
+            Thread.Sleep(1000);
+        }
+
+        public void ApplyDispatchBehavior(ServiceEndpoint endpoint, EndpointDispatcher endpointDispatcher)
+        {
+            endpointDispatcher.DispatchRuntime.MessageInspectors.Add(this);
+        }
+
+        public void AddBindingParameters(ServiceEndpoint endpoint, BindingParameterCollection bindingParameters)
+        {
+        }
+
+        public void ApplyClientBehavior(ServiceEndpoint endpoint, ClientRuntime clientRuntime)
+        {
+        }
+
+        public void Validate(ServiceEndpoint endpoint)
+        {
         }
     }
 }

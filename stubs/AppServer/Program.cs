@@ -2,6 +2,7 @@
 // bridge's calls reach a real WCF endpoint. Not the real server.
 using System;
 using System.ServiceModel;
+using System.ServiceModel.Description;
 using ComBridge.ServiceReference;
 using KactusDiscovery;
 
@@ -9,11 +10,14 @@ namespace AppServer
 {
     public static class Program
     {
-        /// <summary>Opens the service on loopback, at net.tcp://127.0.0.1:{port}/KNmLiUPCWCF.</summary>
-        public static ServiceHost Open(int port)
+        /// <summary>Opens the service on loopback, at net.tcp://127.0.0.1:{port}/KNmLiUPCWCF, with the given behaviors on its endpoint.</summary>
+        public static ServiceHost Open(int port, params IEndpointBehavior[] behaviors)
         {
             ServiceHost host = new ServiceHost(typeof(BridgeService));
-            KnownTypes.Apply(host.AddServiceEndpoint(typeof(IBridgeServiceContract), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/KNmLiUPCWCF"));
+            ServiceEndpoint endpoint = host.AddServiceEndpoint(typeof(IBridgeServiceContract), new NetTcpBinding(SecurityMode.None), "net.tcp://127.0.0.1:" + port + "/KNmLiUPCWCF");
+            KnownTypes.Apply(endpoint);
+            foreach (IEndpointBehavior behavior in behaviors)
+                endpoint.EndpointBehaviors.Add(behavior);
             host.Open();
             return host;
         }

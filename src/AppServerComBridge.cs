@@ -21,8 +21,8 @@ namespace ComBridge
         object g_data_in = null;
         object g_data_out = null;
         string g_Txterror = null;
-        private string g_valueA;
-        private string g_valueB;
+        private string g_host;
+        private string g_port;
         #region IAppServer Members
 
 
@@ -495,14 +495,14 @@ namespace ComBridge
         #endregion
         /// <summary>
         /// This must be called before any other member, because every call goes through com, which
-        /// stays null until then. The two values are kept so InicializaServer can rebuild the
+        /// stays null until then. The host and port are kept so InicializaServer can rebuild the
         /// channel the same way.
         /// </summary>
-        public void Set_Appserver(string valueA, string valueB)
+        public void Set_Appserver(string host, string port)
         {
-            this.g_valueA = valueA;
-            this.g_valueB = valueB;
-            com = new ServiceWrapper<IBridgeServiceContract>(valueA, valueB).Channel;
+            this.g_host = host;
+            this.g_port = port;
+            com = new ServiceWrapper<IBridgeServiceContract>(host, port).Channel;
         }
         #region Methods
         /// <summary>
@@ -514,7 +514,7 @@ namespace ComBridge
         private void InicializaServer()
         {
             ((IClientChannel)com).Abort();
-            Set_Appserver(this.g_valueA, this.g_valueB);
+            Set_Appserver(this.g_host, this.g_port);
             // This ProgramLogin call overwrites g_data_in with the same value it passes, so later
             // reconnects keep replaying that payload.
             if (ProgramLogin(g_data_in, out g_data_out, out g_Txterror) == 1)

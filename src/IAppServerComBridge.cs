@@ -12,7 +12,7 @@ namespace ComBridge
     [Guid("F22BE3D5-7741-4D27-8EAE-86C214ECF7B5")]
     public interface IAppServerComBridge
     {
-        void Set_Appserver(string valueA, string valueB);
+        void Set_Appserver(string host, string port);
         int ProgramLogin(object p_data_in, out object p_data_out, out string p_txtError);
 
         int Generic(object pDataIN, out object pDataOUT);

@@ -303,9 +303,9 @@ namespace ComBridge
                 lDataIN = (object[])pDataIN;
             try
             {
-                object[] ldataout;
-                int l_intReturn = com.Generic(lDataIN, out ldataout);
-                pDataOUT = ldataout;
+                object[] lDataOUT;
+                int l_intReturn = com.Generic(lDataIN, out lDataOUT);
+                pDataOUT = lDataOUT;
                 return l_intReturn;
             }
             catch (FaultException fex)
@@ -383,9 +383,9 @@ namespace ComBridge
             try
             {
                 object[] lArrPrograma = (object[])pArrPrograma;
-                object[] pData;
-                com.BuscarPathProgramaArreglo(lArrPrograma, pStParams, pStTipUsua, pStCodUsua, out pData);
-                pDataOUT = pData;
+                object[] lDataOUT;
+                com.BuscarPathProgramaArreglo(lArrPrograma, pStParams, pStTipUsua, pStCodUsua, out lDataOUT);
+                pDataOUT = lDataOUT;
             }
             catch (FaultException fex)
             {
@@ -464,9 +464,9 @@ namespace ComBridge
             try
             {
                 object[] lDataIN = (object[])pDataIN;
-                object[] pDataOut;
-                int returnInt = com.EjecutarSQL(lDataIN, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
+                object[] lDataOUT;
+                int returnInt = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+                pDataOUT = lDataOUT;
                 return returnInt;
             }
             catch (FaultException fex)
@@ -478,9 +478,9 @@ namespace ComBridge
             {
                 InicializaServer();
                 object[] lDataIN = (object[])pDataIN;
-                object[] pDataOut;
-                int returnInt = com.EjecutarSQL(lDataIN, out pDataOut, out pStError);
-                pDataOUT = pDataOut;
+                object[] lDataOUT;
+                int returnInt = com.EjecutarSQL(lDataIN, out lDataOUT, out pStError);
+                pDataOUT = lDataOUT;
                 return returnInt;
             }
             catch (TimeoutException tex)

@@ -4,9 +4,6 @@ using KactusDiscovery;
 using Midas;
 using ComBridge.ServiceReference;
 using System.ServiceModel;
-using System.ServiceModel.Security;
-using System.Security.Cryptography.X509Certificates;
-using System.Security.Cryptography;
 
 namespace ComBridge
 {
@@ -67,7 +64,7 @@ namespace ComBridge
             if (Params is DBNull)
                 Params = "";
             object[] lParams;
-            if (Params is object[] && !(Params is DBNull))
+            if (Params is object[])
                 lParams = (object[])Params;
             else
             {
@@ -411,8 +408,7 @@ namespace ComBridge
             try
             {
                 object[] lDataIN = (object[])pDataIN;
-                int l_intReturn = com.GenerarRMT(lDataIN);
-                return l_intReturn;
+                return com.GenerarRMT(lDataIN);
             }
             catch (FaultException fex)
             {
@@ -532,7 +528,7 @@ namespace ComBridge
 
         }
         #endregion
-        #region Membes IDisposable
+        #region Members IDisposable
         /// <summary>
         /// A channel in the Faulted state cannot be closed, since Close would throw, so it is
         /// aborted instead. Disposing before Set_Appserver does nothing.
@@ -541,7 +537,7 @@ namespace ComBridge
         {
             if (com != null)
             {
-                if (((IClientChannel)com).State == System.ServiceModel.CommunicationState.Faulted)
+                if (((IClientChannel)com).State == CommunicationState.Faulted)
                 {
                     ((IClientChannel)com).Abort();
                 }
